@@ -8,7 +8,7 @@ public static class Level
 
     public static Player Load()
     {
-        var player = new GameObject("Player") { tag = "Player" };
+        var player = new GameObject { tag = "Player" };
         player.AddComponent<Collider2D>();
         player.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeRotation;
         player.AddComponent<SpriteRenderer>();
@@ -17,18 +17,18 @@ public static class Level
         script.health = script.stamina = 200;
         script.heal = script.vigor = 20;
         script.player = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-        script.groundcheck = new GameObject("groundcheck").transform;
+        script.groundcheck = new GameObject().transform;
         script.groundcheck.parent = player.transform;
         script.groundcheck.localPosition = new Vector3(0, -0.5f, 0);
         script.whatIsGround = 1 << GroundLayer;
-        script.healthBar = new GameObject("Health").AddComponent<Slider>();
-        script.stamBar = new GameObject("Stamina").AddComponent<Slider>();
+        script.healthBar = new GameObject().AddComponent<Slider>();
+        script.stamBar = new GameObject().AddComponent<Slider>();
         script.healthBar.value = script.stamBar.value = 200;
-        script.traveled = new GameObject("Distance").AddComponent<Text>();
-        script.Death = new GameObject("Death").AddComponent<Text>();
-        script.Loot = new GameObject("Loot").AddComponent<Text>();
+        script.traveled = new GameObject().AddComponent<Text>();
+        script.Death = new GameObject().AddComponent<Text>();
+        script.Loot = new GameObject().AddComponent<Text>();
         script.Loot.text = "X 0";
-        script.Buttons = new GameObject("Buttons");
+        script.Buttons = new GameObject();
 
         var home = Box("Home", 2, 2, true);
         home.transform.position = new Vector3(-6, 1, 0);
@@ -51,7 +51,7 @@ public static class Level
         spawner.block = block;
         spawner.loot = Box("Loot", 0.5f, 0.5f, true);
         spawner.enemy = enemy;
-        spawner.smoke = new GameObject("Smoke");
+        spawner.smoke = new GameObject();
         spawner.player = player;
 
         Engine.Load(player, home);
@@ -73,7 +73,7 @@ public static class Level
 
     static GameObject Box(string tag, float width, float height, bool trigger)
     {
-        var box = new GameObject(tag) { tag = tag }.AddComponent<Collider2D>();
+        var box = new GameObject { tag = tag }.AddComponent<Collider2D>();
         box.size = new Vector2(width, height);
         box.isTrigger = trigger;
         return box.gameObject;

@@ -25,15 +25,8 @@ void Show()
 {
     Console.WriteLine($"{player.traveled.text} | Loot {player.Loot.text} | Health {player.healthBar.value} | Stamina {player.stamBar.value} | {player.Death.text}");
     var at = player.transform.position;
-    var grid = Enumerable.Range(0, 8).Select(_ => Enumerable.Repeat('.', 31).ToArray()).ToArray();
-    foreach (var o in Engine.scene.Where(o => o.tag != "Untagged").Reverse())
-    {
-        var box = o.GetComponent<Collider2D>();
-        int row = 5 - (int)MathF.Round(o.transform.position.y - at.y), half = (int)(box.size.x / 2);
-        for (int col = 15 + (int)MathF.Round(o.transform.position.x - at.x) - half, end = col + 2 * half; col <= end; col++)
-            if (row >= 0 && row < 8 && col >= 0 && col < 31)
-                grid[row][col] = o.tag[0];
-    }
-    foreach (var cells in grid)
-        Console.WriteLine(new string(cells));
+    for (int row = 5; row >= -2; row--)
+        Console.WriteLine(string.Concat(Enumerable.Range(-15, 31).Select(col => Engine.scene.FirstOrDefault(o => o.tag != "Untagged"
+            && MathF.Round(o.transform.position.y - at.y) == row
+            && MathF.Abs(MathF.Round(o.transform.position.x - at.x) - col) <= (int)(o.GetComponent<Collider2D>().size.x / 2))?.tag[0] ?? '.')));
 }

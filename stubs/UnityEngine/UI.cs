@@ -1,4 +1,4 @@
-// The stand-in for the engine's UI components: only the members that the scripts call.
+// The stand-in for the engine's UI: only the members that the scripts call.
 namespace UnityEngine.UI;
 
 public class Slider : Component

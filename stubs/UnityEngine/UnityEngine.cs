@@ -1,5 +1,6 @@
 // A plain stand-in for the Unity engine, which can't be had here: only the members that the game's
 // scripts and the example call, with boxes and gravity in place of physics, and no rendering or sound.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +17,7 @@ public struct Vector2
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public static float Distance(Vector2 a, Vector2 b) => System.MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
+    public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
     public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
     {
@@ -39,12 +40,12 @@ public struct Vector3
 public struct Quaternion
 {
     public float angle;
-    public static Quaternion identity => new Quaternion();
+    public static Quaternion identity => default;
 }
 
 public static class Mathf
 {
-    public static float Abs(float f) => System.Math.Abs(f);
+    public static float Abs(float f) => Math.Abs(f);
 }
 
 public static class Random
@@ -71,7 +72,6 @@ public static class Input
 
 public class Object
 {
-    public string name;
     internal bool destroyed;
 
     public static implicit operator bool(Object o) => o != null && !o.destroyed;
@@ -81,7 +81,7 @@ public class Object
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
-        var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer };
+        var copy = new GameObject { tag = original.tag, layer = original.layer };
         foreach (var component in original.components.Where(c => c is not Transform))
             component.CopyTo(copy);
         copy.transform.position = position;
@@ -99,18 +99,11 @@ public class GameObject : Object
     public readonly Transform transform;
     internal readonly List<Component> components = new();
 
-    public GameObject(string name = "GameObject")
-    {
-        this.name = name;
-        transform = AddComponent<Transform>();
-    }
+    public GameObject() => transform = AddComponent<Transform>();
 
     public void SetActive(bool value) => activeSelf = value;
     public T AddComponent<T>() where T : Component, new() => (T)new T().CopyTo(this);
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
-    // Calls the method, public or private, on each script of the object.
-    public void SendMessage(string methodName, object value) => Engine.Call(this, methodName, value);
 
     public static GameObject FindGameObjectWithTag(string tag) => Engine.Active().FirstOrDefault(o => o.tag == tag);
 }
@@ -121,14 +114,14 @@ public class Component : Object
     public Transform transform => gameObject.transform;
     public string tag => gameObject.tag;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-    public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
+
+    // Calls the method, public or private, on each script of the object.
+    public void SendMessage(string methodName, object value) => Engine.Call(gameObject, methodName, value);
 
     internal Component CopyTo(GameObject owner)
     {
         var copy = gameObject == null ? this : (Component)MemberwiseClone();
         copy.gameObject = owner;
-        if (copy is MonoBehaviour script)
-            script.started = false;
         owner.components.Add(copy);
         return copy;
     }
@@ -172,7 +165,6 @@ public class SpriteRenderer : Component
     public bool flipX;
 }
 
-// A box about the object's position.
 public class Collider2D : Component
 {
     public Vector2 size = new Vector2(1, 1);
@@ -181,8 +173,8 @@ public class Collider2D : Component
     internal float Bottom => transform.position.y - size.y / 2;
 
     internal bool Touches(Collider2D other) =>
-        System.Math.Abs(transform.position.x - other.transform.position.x) <= (size.x + other.size.x) / 2 + 1e-4f &&
-        System.Math.Abs(transform.position.y - other.transform.position.y) <= (size.y + other.size.y) / 2 + 1e-4f;
+        Math.Abs(transform.position.x - other.transform.position.x) <= (size.x + other.size.x) / 2 + 1e-4f &&
+        Math.Abs(transform.position.y - other.transform.position.y) <= (size.y + other.size.y) / 2 + 1e-4f;
 }
 
 public class Collision2D
@@ -191,7 +183,7 @@ public class Collision2D
     public Transform transform => gameObject.transform;
 }
 
-[System.Flags]
+[Flags]
 public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7 }
 
 public enum ForceMode2D { Force, Impulse }
@@ -216,8 +208,8 @@ public static class Physics2D
     // The first box on a layer of the mask within the circle, else null.
     public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
         Engine.Boxes().FirstOrDefault(box => (layerMask & 1 << box.gameObject.layer) != 0 && Vector2.Distance(point, new Vector2(
-            System.Math.Clamp(point.x, box.transform.position.x - box.size.x / 2, box.transform.position.x + box.size.x / 2),
-            System.Math.Clamp(point.y, box.Bottom, box.Top))) <= radius);
+            Math.Clamp(point.x, box.transform.position.x - box.size.x / 2, box.transform.position.x + box.size.x / 2),
+            Math.Clamp(point.y, box.Bottom, box.Top))) <= radius);
 }
 
 // The loop that Unity itself runs, for the host to call.
@@ -296,16 +288,11 @@ public static class Engine
                     now.Add((boxes[i], boxes[j]));
         foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)))
         {
-            if (a.isTrigger || b.isTrigger)
-            {
-                Call(a.gameObject, "OnTriggerEnter2D", b);
-                Call(b.gameObject, "OnTriggerEnter2D", a);
-            }
-            else
-            {
-                Call(a.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });
-                Call(b.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject });
-            }
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
+                if (a.isTrigger || b.isTrigger)
+                    Call(self.gameObject, "OnTriggerEnter2D", other);
+                else
+                    Call(self.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
         }
         touching = now;
 
