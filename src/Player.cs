@@ -79,8 +79,8 @@ public class Player : MonoBehaviour
     void Movement()
     {
         float move = Input.GetAxis("Horizontal") * speed;
-        // While airborne, d() halves horizontal control.
-        transform.Translate(move * Time.deltaTime * d() * speedMod, 0f, 0f);
+        // While airborne, AirControl() halves horizontal control.
+        transform.Translate(move * Time.deltaTime * AirControl() * speedMod, 0f, 0f);
 
         // A jump needs ground contact and at least 25 stamina. The impulse is speed / 1.2, e.g.
         // 8.33 at speed 10.
@@ -177,7 +177,7 @@ public class Player : MonoBehaviour
             }
         }
     }
-    float d()
+    float AirControl()
     {
         if (!grounded)
             return 0.5f;
