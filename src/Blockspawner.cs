@@ -44,7 +44,7 @@ public class Blockspawner : MonoBehaviour
         {
             Vector2 position = transform.position;
             position.y = transform.position.y + 1f;
-            GameObject newLoot = Instantiate(loot, position, transform.rotation);
+            Instantiate(loot, position, transform.rotation);
         }
         // Values 37 to 39 out of 0..39 give a 7.5% enemy chance.
         int creature = Random.Range(0, 40);
@@ -52,7 +52,7 @@ public class Blockspawner : MonoBehaviour
         {
             Vector2 position = transform.position;
             position.y = transform.position.y + 1;
-            GameObject newEnemy = Instantiate(enemy, position, transform.rotation);
+            Instantiate(enemy, position, transform.rotation);
         }
     }
 
@@ -71,7 +71,7 @@ public class Blockspawner : MonoBehaviour
             position.y = transform.position.y;
             // The int range gives a gap of 1 to 4 units.
             position.x = transform.position.x + Random.Range(1, 5);
-            GameObject newBlock = Instantiate(block, position, transform.rotation);
+            Instantiate(block, position, transform.rotation);
             spawned = true;
         }
 
@@ -103,7 +103,7 @@ public class Blockspawner : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         gameObject.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-        GameObject newSmoke = Instantiate(smoke, transform.position, transform.rotation);
+        Instantiate(smoke, transform.position, transform.rotation);
         Destroy(gameObject);
     }
 }

@@ -26,7 +26,7 @@ public class Ground : MonoBehaviour
             Vector2 position = transform.position;
             position.y = transform.position.y;
             position.x = transform.position.x + 10;
-            GameObject newGround = Instantiate(ground, position, transform.rotation);
+            Instantiate(ground, position, transform.rotation);
             spawned = true;
         }
     }
